@@ -2,6 +2,7 @@ using System;
 using Microsoft.SmallBasic;
 using Microsoft.SmallBasic.Library;
 using Microsoft.SmallBasic.Library.Internal;
+using System.Security.Cryptography;
 
 internal sealed class _SmallBasicProgram
 {
@@ -31,6 +32,13 @@ internal sealed class _SmallBasicProgram
 	private static Microsoft.SmallBasic.Library.Primitive del;
 	private static Microsoft.SmallBasic.Library.Primitive getfinput;
 	private static Microsoft.SmallBasic.Library.Primitive cd;
+	
+	// A password is kept as "salt:hash": a new random salt, or the salt of the kept value that a typed password is checked against.
+	private static Microsoft.SmallBasic.Library.Primitive HashPassword(Microsoft.SmallBasic.Library.Primitive password, Microsoft.SmallBasic.Library.Primitive kept)
+	{
+		string salt = kept.ToString().Contains(':') ? kept.ToString().Split(':')[0] : RandomNumberGenerator.GetHexString(32);
+		return salt + ":" + Convert.ToHexString(Rfc2898DeriveBytes.Pbkdf2(password.ToString(), System.Text.Encoding.UTF8.GetBytes(salt), 600000, HashAlgorithmName.SHA256, 32));
+	}
 	
 	internal static void _Main()
 	{
@@ -80,7 +88,7 @@ internal sealed class _SmallBasicProgram
 					TextWindow.WriteLine("Enter a Password");
 					pass = TextWindow.Read();
 					File.WriteLine(userinfo,1,user);
-					File.WriteLine(userinfo,2,pass);
+					File.WriteLine(userinfo,2,HashPassword(pass,""));
 					usern = File.ReadLine(userinfo,1);
 					passw = File.ReadLine(userinfo,2);
 					accstat = 0;
@@ -106,7 +114,7 @@ internal sealed class _SmallBasicProgram
 						TextWindow.WriteLine("");
 						TextWindow.Write("Password?: ");
 						passnput = TextWindow.Read();
-						if (passnput == File.ReadLine(userinfo,2)) {
+						if (HashPassword(passnput,File.ReadLine(userinfo,2)) == File.ReadLine(userinfo,2)) {
 							break;
 						}
 					}
@@ -294,7 +302,7 @@ internal sealed class _SmallBasicProgram
 								TextWindow.WriteLine("");
 								TextWindow.Write("Password: ");
 								passw = TextWindow.Read();
-								File.WriteLine(userinfo,2,passw);
+								File.WriteLine(userinfo,2,HashPassword(passw,""));
 							}
 							else if (sinput == "4") {
 								while (true) {

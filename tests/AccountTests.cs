@@ -13,7 +13,9 @@ public class AccountTests
 		Assert.Contains("Please answer `y` or `n`", output);
 		Assert.Contains("Loading ShellOS v2.1", output);
 		Assert.Contains("~/alice/ShellOS/", output);
-		Assert.Equal(new[] { "alice", "secret" }, File.ReadAllLines(shell.Data("Program/userinfo.txt")));
+		string[] userinfo = File.ReadAllLines(shell.Data("Program/userinfo.txt"));
+		Assert.Equal("alice", userinfo[0]);
+		Assert.DoesNotContain("secret", userinfo[1]);
 	}
 
 	[Fact]
@@ -43,7 +45,7 @@ public class AccountTests
 	[Fact]
 	public void LogInAsksAgainUntilUsernameAndPasswordMatch()
 	{
-		string output = new Shell("bob\npw\n").Run("alice", "bob", "bad", "pw", "exit");
+		string output = new Shell("bob", "pw").Run("alice", "bob", "bad", "pw", "exit");
 		Assert.Equal(2, Regex.Matches(output, "Username\\?: ").Count);
 		Assert.Equal(2, Regex.Matches(output, "Password\\?: ").Count);
 		Assert.Contains("Welcome to ShellOS", output);
@@ -53,7 +55,7 @@ public class AccountTests
 	[Fact]
 	public void NoteIsSavedThenShownOrOverwritten()
 	{
-		var shell = new Shell("bob\npw\n");
+		var shell = new Shell("bob", "pw");
 		string output = shell.Run("bob", "pw", "note", "first", "note", "maybe", "n", "note", "y", "second", "exit");
 		Assert.Contains("There is already a note active.", output);
 		Assert.Contains("Please use `y` or `n`", output);
@@ -64,18 +66,21 @@ public class AccountTests
 	[Fact]
 	public void SettingsSaveColoursUsernameAndPassword()
 	{
-		var shell = new Shell("bob\npw\n");
+		var shell = new Shell("bob", "pw");
 		string output = shell.Run("bob", "pw", "settings", "1", "1", "Red", "1", "2", "Blue", "2", "carol", "3", "pw2", "9", "5", "exit");
 		Assert.Equal(new[] { "red", "blue" }, File.ReadAllLines(shell.Data("Program/colour.txt")));
-		Assert.Equal(new[] { "carol", "pw2" }, File.ReadAllLines(shell.Data("Program/userinfo.txt")));
+		string[] userinfo = File.ReadAllLines(shell.Data("Program/userinfo.txt"));
+		Assert.Equal("carol", userinfo[0]);
+		Assert.DoesNotContain("pw2", userinfo[1]);
 		Assert.Contains("Please use an available option", output);
 		Assert.Contains("~/carol/ShellOS/", output);
+		Assert.Equal(2, Regex.Matches(shell.Run("carol", "pw", "pw2", "exit"), "Password\\?: ").Count);
 	}
 
 	[Fact]
 	public void DeleteAccountEmptiesItsFilesAndEnds()
 	{
-		var shell = new Shell("bob\npw\n");
+		var shell = new Shell("bob", "pw");
 		File.WriteAllText(shell.Data("Documents/sbdoc.txt"), "a note");
 		string output = shell.Run("bob", "pw", "settings", "4", "maybe", "n", "4", "y", "help");
 		Assert.Contains("Please use `y` or `n`", output);

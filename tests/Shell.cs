@@ -8,7 +8,8 @@ internal sealed class Shell
 {
 	public readonly string Folder = Path.Combine(Path.GetTempPath(), "shell-" + Guid.NewGuid().ToString("N").Replace('4', 'x'));
 
-	public Shell(string userinfo = "")
+	// With a user, the program first creates that account, as on a first start.
+	public Shell(string user = null, string password = null)
 	{
 		Directory.CreateDirectory(Folder);
 		File.Copy(Path.Combine(AppContext.BaseDirectory, "Program.dll"), Data("Program.dll"));
@@ -19,7 +20,10 @@ internal sealed class Shell
 				File.Copy(file, Data(Path.Combine(folder, Path.GetFileName(file))));
 			}
 		}
-		File.WriteAllText(Data("Program/userinfo.txt"), userinfo);
+		File.WriteAllText(Data("Program/userinfo.txt"), "");
+		if (user != null) {
+			Run("y", user, password, "exit");
+		}
 	}
 
 	public string Data(string name)
