@@ -20,7 +20,6 @@ internal sealed class Shell
 				File.Copy(file, Data(Path.Combine(folder, Path.GetFileName(file))));
 			}
 		}
-		File.WriteAllText(Data("Program/userinfo.txt"), "");
 		if (user != null) {
 			Run("y", user, password, "exit");
 		}
