@@ -77,7 +77,7 @@ internal sealed class _SmallBasicProgram
 			Program.Delay(500);
 			loads = loads + 1;
 		}
-		if (File.ReadContents(dir + "\\Program\\userinfo.txt") == "") {
+		if (File.ReadContents(userinfo) == "") {
 			while (true) {
 				TextWindow.Clear();
 				TextWindow.WriteLine("You do not have a current account. Would you like to create one? (y/n)");
